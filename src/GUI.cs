@@ -96,7 +96,7 @@ namespace SpokenSoundUnderstander
 			this.grammarFile = "Grammar.xml";
 			// Graphics and the grammar file are all read from the bin folder under the start-up
 			// path.
-			this.applicationPath = Application.StartupPath + "\\bin\\";
+			this.applicationPath = Application.StartupPath + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar;
 			this.active = false;
 						
 			// Load GFX
@@ -692,6 +692,8 @@ namespace SpokenSoundUnderstander
 			this.Closed += new System.EventHandler(this.exit_Click);
 			this.Activated += new System.EventHandler(this.GUI_Activated);
 			this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.GUI_MouseMove);
+			this.Load += new System.EventHandler(this.main_Load);
+			this.MinimumSizeChanged += new System.EventHandler(this.GUI_MinimumSizeChanged);
 			this.tabControl1.ResumeLayout(false);
 			this.programsTab.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dataGrid)).EndInit();
@@ -709,6 +711,17 @@ namespace SpokenSoundUnderstander
 
 		
 		#region Speech recognition
+
+		/*
+		 *  Creates the shared recognition context and its grammar, and joins their events to this form
+		 */
+		private void initSapi()
+		{
+			this.objRecoContext = new SpSharedRecoContext();
+			this.objRecoContext.Recognition += new _ISpeechRecoContextEvents_RecognitionEventHandler(this.phrase_Recognition);
+			this.objRecoContext.AudioLevel += new _ISpeechRecoContextEvents_AudioLevelEventHandler(this.volumeLevel_changed);
+			this.grammar = this.objRecoContext.CreateGrammar(0);
+		}
 
 		/*
 		 *  sets up the grammar file and loads it into the recognition engine
