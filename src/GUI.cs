@@ -843,7 +843,10 @@ namespace SpokenSoundUnderstander
 			DataRow[] rows = new System.Data.DataRow[data.Rows.Count];
 			data.Rows.CopyTo(rows, 0);
 
-			XmlTextWriter xmlwriter = new XmlTextWriter(this.applicationPath + this.grammarFile, null);
+			// The grammar is written to memory and put in the file only once it is complete, so a
+			// failure leaves the file as it was.
+			MemoryStream stream = new MemoryStream();
+			XmlTextWriter xmlwriter = new XmlTextWriter(stream, null);
 			xmlwriter.Formatting = Formatting.Indented;
 
 			xmlwriter.WriteStartElement("GRAMMAR");
@@ -946,6 +949,8 @@ namespace SpokenSoundUnderstander
 			
 			xmlwriter.WriteEndElement();
 			
+			xmlwriter.Flush();
+			File.WriteAllBytes(this.applicationPath + this.grammarFile, stream.ToArray());
 			xmlwriter.Close();
 			data.Dispose();
 		}
@@ -1017,6 +1022,8 @@ namespace SpokenSoundUnderstander
 					if (active)
 					{
 						Hide();
+						menuItemMMHide.Text = "Restore";
+						menuItemRestore.Text = "Restore";
 						return;
 					}
 					break;
@@ -1025,6 +1032,8 @@ namespace SpokenSoundUnderstander
 					{
 						Show();
 						WindowState = FormWindowState.Normal;
+						menuItemMMHide.Text = "Hide";
+						menuItemRestore.Text = "Hide";
 						return;
 					}
 					break;
@@ -1053,7 +1062,7 @@ namespace SpokenSoundUnderstander
 		{
 			phrase = phrase.ToLower();
 			// A keyboard action must begin with "key" or with one of the tokens. Anything else
-			// goes to Process.Start, which throws if the target cannot be started.
+			// goes to Process.Start, and a target that cannot be started is reported in a box.
 			if (phrase.StartsWith("key") || phrase.StartsWith("f4_") || phrase.StartsWith("f4-") || phrase.StartsWith("tab_") || phrase.StartsWith("tab-") || phrase.StartsWith("alt_") || phrase.StartsWith("alt-") || phrase.StartsWith("enter_") || phrase.StartsWith("enter-"))
 			{
 				this.matchLabel.Text = "Keyboard command";
@@ -1103,7 +1112,14 @@ namespace SpokenSoundUnderstander
 				// The phrase was lowercased above, so the path or address is started in lower
 				// case.
 				this.matchLabel.Text = phrase;
-				Process.Start(phrase);
+				try
+				{
+					Process.Start(phrase);
+				}
+				catch
+				{
+					MessageBox.Show("Error starting:\n'" + phrase + "'", "SHIT !!");
+				}
 			}
 		}
 
@@ -1306,17 +1322,28 @@ namespace SpokenSoundUnderstander
 				else
 				{
 					// The update button displays
+					int row = dataGrid.CurrentCell.RowNumber;
 					for (int i = 0; i < data.Rows.Count; i++)
 					{
-						// Update rewrites every row whose action or phrase matches. A behaviour
-						// row is found through its action, because its disabled action box still
-						// holds the rule name.
-						if (data.Rows[i][1].ToString().Equals(this.textBox1.Text.ToString()) || data.Rows[i][2].ToString().Equals(this.textBox2.Text.ToString()))
+						// Update rewrites one row: the selected row when its action or phrase
+						// matches, else the first row that does. A behaviour row is found through
+						// its action, because its disabled action box still holds the rule name.
+						if (!(data.Rows[row][1].ToString().Equals(this.textBox1.Text.ToString()) || data.Rows[row][2].ToString().Equals(this.textBox2.Text.ToString())) && (data.Rows[i][1].ToString().Equals(this.textBox1.Text.ToString()) || data.Rows[i][2].ToString().Equals(this.textBox2.Text.ToString())))
 						{
-							data.Rows[i][1] = this.textBox1.Text.ToString();
-							data.Rows[i][2] = this.textBox2.Text.ToString();
+							row = i;
 						}
 					}
+					// As in Add, a phrase that another row holds is refused.
+					for (int i = 0; i < data.Rows.Count; i++)
+					{
+						if (i != row && data.Rows[i][2].ToString().Equals(this.textBox2.Text))
+						{
+							MessageBox.Show("Phrase already exists", "SHIT !!");
+							return;
+						}
+					}
+					data.Rows[row][1] = this.textBox1.Text.ToString();
+					data.Rows[row][2] = this.textBox2.Text.ToString();
 					dataGrid.DataSource = data;
 					this.reloadGrammar();
 				}
@@ -1337,6 +1364,7 @@ namespace SpokenSoundUnderstander
 				if (data.Rows[i][1].ToString().Equals(this.textBox1.Text.ToString()) && data.Rows[i][2].ToString().Equals(this.textBox2.Text.ToString()))
 				{
 					data.Rows.RemoveAt(i);
+					i--;
 				}
 			}
 			dataGrid.DataSource = data;
@@ -1368,9 +1396,9 @@ namespace SpokenSoundUnderstander
 			bool update = false;
 
 			// There are three outcomes. If both fields match a row, nothing has changed, so only
-			// Remove is offered. If only one field matches, that row can be updated. If neither
-			// matches, a new row can be added. Later rows in the loop override what earlier ones
-			// set.
+			// Remove is offered, and not for a behaviour row. If only one field matches, that row
+			// can be updated. If neither matches, a new row can be added. Later rows in the loop
+			// override what earlier ones set.
 			for (int i = 0; i < data.Rows.Count; i++)
 			{
 				// The remove button displays
@@ -1378,7 +1406,7 @@ namespace SpokenSoundUnderstander
 				{
 					this.insertButton.Enabled = false;
 					this.insertButton.Text = "Update";
-					this.removeButton.Enabled = true;
+					this.removeButton.Enabled = !data.Rows[i][0].ToString().Equals(this.programName+" behaviour:");
 					update = true;
 				}
 				// The update button displays
@@ -1571,6 +1599,8 @@ namespace SpokenSoundUnderstander
 			Show();
 			WindowState = FormWindowState.Normal;
 			Focus();
+			menuItemMMHide.Text = "Hide";
+			menuItemRestore.Text = "Hide";
 		}
 	}
 }

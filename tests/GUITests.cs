@@ -134,6 +134,9 @@ namespace SpokenSoundUnderstander.Tests
 			Assert.Equal("Hide", this.field<TextBox>("textBox1").Text);
 			Assert.False(this.field<TextBox>("textBox1").Enabled);
 			Assert.False(this.field<Button>("removeButton").Enabled);
+			this.field<TextBox>("textBox2").Text = "hide it";
+			this.field<TextBox>("textBox2").Text = "hide";
+			Assert.False(this.field<Button>("removeButton").Enabled);
 
 			this.field<DataGrid>("dataGrid").CurrentCell = new DataGridCell(5, 0);
 			this.field<TextBox>("textBox2").Text = "open the page";
@@ -143,6 +146,18 @@ namespace SpokenSoundUnderstander.Tests
 			Assert.Equal("open the page", this.grid().Rows[5][2]);
 			Assert.Contains(">open the page</P>", File.ReadAllText(this.grammarFile));
 			Assert.DoesNotContain("open web page", File.ReadAllText(this.grammarFile));
+
+			// Only the selected row changes, though another row then shares its action, and a
+			// phrase that another row holds is refused.
+			this.field<DataGrid>("dataGrid").CurrentCell = new DataGridCell(6, 0);
+			this.field<TextBox>("textBox1").Text = "www.example.com";
+			this.field<Button>("insertButton").PerformClick();
+			Assert.Equal(new object[] { "www.example.com", "open the page" }, new object[] { this.grid().Rows[5][1], this.grid().Rows[5][2] });
+			Assert.Equal(new object[] { "www.example.com", "close that" }, new object[] { this.grid().Rows[6][1], this.grid().Rows[6][2] });
+			this.field<DataGrid>("dataGrid").CurrentCell = new DataGridCell(5, 0);
+			this.field<TextBox>("textBox2").Text = "hide";
+			Assert.Equal("SHIT !!", this.closeModal(() => this.field<Button>("insertButton").PerformClick()));
+			Assert.Equal("open the page", this.grid().Rows[5][2]);
 		}
 
 		[Fact]
@@ -152,6 +167,14 @@ namespace SpokenSoundUnderstander.Tests
 			this.field<Button>("removeButton").PerformClick();
 			Assert.Equal(6, this.grid().Rows.Count);
 			Assert.DoesNotContain("open web page", File.ReadAllText(this.grammarFile));
+
+			// A table without its five behaviour rows cannot be written, and the file is kept.
+			string before = File.ReadAllText(this.grammarFile);
+			this.grid().Rows.RemoveAt(0);
+			this.grid().Rows.RemoveAt(0);
+			this.field<DataGrid>("dataGrid").CurrentCell = new DataGridCell(4, 0);
+			Assert.Throws<IndexOutOfRangeException>(() => this.field<Button>("removeButton").PerformClick());
+			Assert.Equal(before, File.ReadAllText(this.grammarFile));
 		}
 
 		[Fact]
@@ -233,6 +256,10 @@ namespace SpokenSoundUnderstander.Tests
 				Thread.Sleep(100);
 			}
 			Assert.True(File.Exists(marker));
+
+			// A target that cannot be started is reported, not thrown.
+			this.add("/tmp/spokensoundunderstander-missing", "start missing program");
+			Assert.Equal("SHIT !!", this.closeModal(() => this.hear("start missing program")));
 		}
 
 		[Fact]
