@@ -974,26 +974,26 @@ namespace SpokenSoundUnderstander
 			// rather than the spoken words.
 			string phrase = res.PhraseInfo.GetText(0, -1, true);
 			phrase = phrase.ToLower();
-			float sapiVar2 = (float)res.PhraseInfo.Elements.Item(0).EngineConfidence;
-			float sapiVar1 = 0.1f; // min value for confidence level
+			float confidence = (float)res.PhraseInfo.Elements.Item(0).EngineConfidence;
+			float minConfidence = 0.1f; // min value for confidence level
 			
-			if (sapiVar1 < sapiVar2) 
+			if (minConfidence < confidence) 
 			{
-				sapiVar1 = sapiVar2;
+				minConfidence = confidence;
 			}
 		
-			if (sapiVar2 < 0) 
+			if (confidence < 0) 
 			{
-				sapiVar2 = 0;
+				confidence = 0;
 			}
 			
 			// Confidence becomes a percentage of max(0.1, confidence), after negatives are clamped
 			// to 0. For example, 0.05 gives 0.05 / 0.1 = 50, 0.8 gives 0.8 / 0.8 = 100, and -0.3
 			// gives 0. The result is always between 0 and 100.
-			sapiVar2 = (int)(sapiVar2 / (float)sapiVar1 * 100);
+			confidence = (int)(confidence / (float)minConfidence * 100);
 			
 			// Because the score is never below zero, only an empty phrase is dropped here.
-			if (phrase != "" && sapiVar2 >= 0) 
+			if (phrase != "" && confidence >= 0) 
 			{
 			}
 			else 
