@@ -974,7 +974,7 @@ namespace SpokenSoundUnderstander
 			// rather than the spoken words.
 			string phrase = res.PhraseInfo.GetText(0, -1, true);
 			phrase = phrase.ToLower();
-			float confidence = (float)res.PhraseInfo.Elements.Item(0).EngineConfidence;
+			float confidence = res.PhraseInfo.Elements.Item(0).EngineConfidence;
 			float minConfidence = 0.1f; // min value for confidence level
 			
 			if (minConfidence < confidence) 
@@ -990,7 +990,7 @@ namespace SpokenSoundUnderstander
 			// Confidence becomes a percentage of max(0.1, confidence), after negatives are clamped
 			// to 0. For example, 0.05 gives 0.05 / 0.1 = 50, 0.8 gives 0.8 / 0.8 = 100, and -0.3
 			// gives 0. The result is always between 0 and 100.
-			confidence = (int)(confidence / (float)minConfidence * 100);
+			confidence = (int)(confidence / minConfidence * 100);
 			
 			// Because the score is never below zero, only an empty phrase is dropped here.
 			if (phrase != "" && confidence >= 0) 
@@ -1075,35 +1075,35 @@ namespace SpokenSoundUnderstander
 				{
 					if	(phrase.Substring(i).StartsWith("f4_"))
 					{
-						keybd_event((byte)0x73, 0, 0, 0);
+						keybd_event(0x73, 0, 0, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("f4-"))
 					{
-						keybd_event((byte)0x73, 0, 2, 0);
+						keybd_event(0x73, 0, 2, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("tab_"))
 					{
-						keybd_event((byte)0x9, 0, 0, 0);
+						keybd_event(0x9, 0, 0, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("tab-"))
 					{
-						keybd_event((byte)0x9, 0, 2, 0);
+						keybd_event(0x9, 0, 2, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("alt_"))
 					{
-						keybd_event((byte)0x12, 0, 0, 0);
+						keybd_event(0x12, 0, 0, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("alt-"))
 					{
-						keybd_event((byte)0x12, 0, 2, 0);
+						keybd_event(0x12, 0, 2, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("enter_"))
 					{
-						keybd_event((byte)0x0D, 0, 0, 0);
+						keybd_event(0x0D, 0, 0, 0);
 					}
 					else if (phrase.Substring(i).StartsWith("enter-"))
 					{
-						keybd_event((byte)0x0D, 0, 2, 0);
+						keybd_event(0x0D, 0, 2, 0);
 					}
 				}
 			}
